@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ConveyProps : MonoBehaviour
+{
+    public float conveySpeed;
+    public float conveyDir;
+
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class ExplodePhys : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        Invoke("Explode", 1f);
+    }
+
+    void Explode()
+    {
+        Rigidbody2D[] ccc = GetComponentsInChildren<Rigidbody2D>();
+        foreach(Rigidbody2D c in ccc)
+        {
+            Transform trans = c.gameObject.transform;
+            
+            Vector2 dir = (Vector2)transform.position - (Vector2)trans.position;
+            Debug.DrawLine(transform.position, trans.position, Color.red, 1f);
+            c.AddRelativeForce(dir * 40, ForceMode2D.Impulse);
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class BlockTrig : Trig
+{
+    [Header(".5 default , 1 no , .1 strong")] public float dampFact = 0.5f;
+    
+    public SoundId blockSound = SoundId.fx_billiardTap;
+    
+    private void Start ()
+    {
+        if (GetComponent<SVGImporter.SVGRenderer>() != null)
+        {
+            GetComponent<SVGImporter.SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
+        }
+    }
+    
+    public override void OnTriggerEnter2D (Collider2D triggeringColl)
+    {
+       
+    }
+}
