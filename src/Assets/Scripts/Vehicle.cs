@@ -941,5 +941,7 @@ public class Vehicle : MonoBehaviour
 
     public void PlayAnimOverlay(string animName)
     {
+        anim.SetAnimation(1, animName, false);
+        anim.AddEmptyAnimation(1, 0.5f, 0);
     }
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEditor;
 
 public class PhysAnimDeep : MonoBehaviour
 {
@@ -111,6 +112,7 @@ public class PhysAnimDeep : MonoBehaviour
 
         isRecording = false;
         AnimationClip animationClip = CreateClip();
+        AssetDatabase.CreateAsset(animationClip, folderPath + animName + ".anim");
     }
 
     AnimationClip CreateClip()

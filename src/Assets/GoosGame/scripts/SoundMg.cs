@@ -185,7 +185,7 @@ public class SoundMg : MonoBehaviour
         PlayFxSound(soundId, vol*maxVol, stereoPan);
     }
 
-	public void PlayFxSound(SoundId soundId, float vol, float panStereo) {
+	public void PlayFxSound(SoundId soundId, float vol, float panStereo = 0) {
 		if (soundId == SoundId.None) {
 			return;
 		}

@@ -38,7 +38,7 @@ public class TransfoTrig : Trig {
 		if ( useAsBoost == true ){
 			LevelMg.inst.player.Boost(boostX, boostY, animStr );
 
-			if ( sound != SoundId.none ){
+			if ( sound != SoundId.None ){
 					SoundMg.inst.PlayFxSound(sound, 1, 0);
 			}
 

@@ -60,6 +60,7 @@ public class VehicTrig : Trig {
 			LevelMg.inst.player.SetDisplayDir( distplayDir );
 		}
 		if ( useSetAnimation == true ){
+			LevelMg.inst.player.anim.SetAnimation(0, animString, false);
 		}
 		if ( useAsPause == true ){
 			LevelMg.inst.player.StartPause  ( pauseTime ); 

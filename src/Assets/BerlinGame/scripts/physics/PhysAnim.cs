@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEditor;
 
 public class PhysAnim : MonoBehaviour {
 	public struct AnimObj {
@@ -97,6 +98,7 @@ public class PhysAnim : MonoBehaviour {
 		SetPhysics (false);
 		isRecording = false;
 		AnimationClip clip = CreateClip();
+		AssetDatabase.CreateAsset(clip, folderPath + animName + ".anim");
 	}
 	AnimationClip CreateClip() {
 		AnimationClip clip = new AnimationClip();

@@ -1,0 +1,7 @@
+public enum FleerMoveMode {
+	Idle,
+	Pause,
+	Move,
+	Flee,
+	FollowAnim
+}

@@ -1,0 +1,5 @@
+public enum FleerTheme {
+	Dog,
+	ApeNofret,
+	xDogSwim
+}

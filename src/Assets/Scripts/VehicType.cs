@@ -1,0 +1,9 @@
+public enum VehicType
+{
+    Roller,
+    Walk,
+    Boat,
+    Cleaner,
+    Bagger,
+    Ballon
+}

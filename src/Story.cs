@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Story : MonoBehaviour
+{
+    public int id;
+    public Task[] tasks;
+}
