@@ -70,15 +70,15 @@ static class World
     }
 
     // a trigger box of the current task with script T, at pos
-    public static T Trig<T>(float x, float y, Action<T> set = null, float size = 2) where T : Component, new()
+    public static T Trig<T>(float x, float y, Action<T> set = null, Transform parent = null) where T : Component, new()
     {
         return Add<T>(typeof(T).Name, x, y, t =>
         {
             BoxCollider2D box = t.gameObject.AddComponent<BoxCollider2D>();
             box.isTrigger = true;
-            box.size = new Vector2(size, size);
+            box.size = new Vector2(2, 2);
             set?.Invoke(t);
-        }, CurTask.transform);
+        }, parent ?? CurTask.transform);
     }
 
     // a ground box whose top is at (x, y), with terrain T
