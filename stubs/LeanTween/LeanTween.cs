@@ -84,6 +84,16 @@ public static class LeanTween
     internal static void Tick()
     {
         foreach (LTDescr t in tweens.ToArray())
-            if (!t.target || !t.Tick()) tweens.Remove(t);
+        {
+            try
+            {
+                if (!t.target || !t.Tick()) tweens.Remove(t);
+            }
+            catch (Exception e)
+            {
+                tweens.Remove(t);
+                Console.WriteLine("Exception in a tween on " + t.target.name + ": " + e.GetType().Name + ": " + e.Message);
+            }
+        }
     }
 }

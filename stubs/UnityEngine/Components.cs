@@ -73,8 +73,7 @@ namespace UnityEngine
     {
         public float speed = 1;
         public string playedState;
-        public int playedLayer;
-        public void Play(string stateName, int layer = -1) { playedState = stateName; playedLayer = layer; }
+        public void Play(string stateName, int layer = -1) { playedState = stateName; }
     }
 
     public class Animation : Behaviour { }
@@ -100,7 +99,7 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
-        public readonly List<(string path, string property, AnimationCurve curve)> curves = new List<(string, string, AnimationCurve)>();
+        internal readonly List<(string path, string property, AnimationCurve curve)> curves = new List<(string, string, AnimationCurve)>();
         public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve)
         {
             curves.Add((relativePath, propertyName, curve));

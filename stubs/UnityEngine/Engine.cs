@@ -26,8 +26,6 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keysNow = new HashSet<KeyCode>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        public static int frameCount;
-
         public static void PressKey(KeyCode key) { keysNext.Add(key); }
 
         public static void Run(float seconds)
@@ -38,7 +36,6 @@ namespace UnityEngine
 
         public static void Step()
         {
-            frameCount++;
             Time.time += Time.deltaTime;
             Time.fixedTime = Time.time;
             keysNow.Clear();
@@ -80,7 +77,7 @@ namespace UnityEngine
             foreach (GameObject g in objects) g.MarkDestroyed();
             objects.Clear(); scripts.Clear(); toStart.Clear(); invokes.Clear(); coroutines.Clear();
             keysNext.Clear(); keysNow.Clear();
-            Time.time = 0; Time.fixedTime = 0; Time.timeScale = 1; frameCount = 0;
+            Time.time = 0; Time.fixedTime = 0; Time.timeScale = 1;
             LeanTween.cancelAll();
             SceneManagement.SceneManager.Reset();
             PlayerPrefs.Unload();

@@ -12,11 +12,11 @@ namespace UnityEngine
         public static Vector2 down { get { return new Vector2(0, -1); } }
         public static Vector2 right { get { return new Vector2(1, 0); } }
 
-        public float sqrMagnitude { get { return x * x + y * y; } }
+        internal float sqrMagnitude { get { return x * x + y * y; } }
         public float magnitude { get { return System.MathF.Sqrt(sqrMagnitude); } }
-        public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
+        internal Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
-        public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
+        internal static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
         public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
         public static float Angle(Vector2 a, Vector2 b)
         {
@@ -58,7 +58,7 @@ namespace UnityEngine
         public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 
-        public float magnitude { get { return System.MathF.Sqrt(x * x + y * y + z * z); } }
+        internal float magnitude { get { return System.MathF.Sqrt(x * x + y * y + z * z); } }
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp(t, 0, 1); return a + (b - a) * t; }
@@ -103,7 +103,7 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color green { get { return new Color(0, 1, 0); } }
-        public static Color Lerp(Color x, Color y, float t)
+        internal static Color Lerp(Color x, Color y, float t)
         {
             return new Color(Mathf.Lerp(x.r, y.r, t), Mathf.Lerp(x.g, y.g, t), Mathf.Lerp(x.b, y.b, t), Mathf.Lerp(x.a, y.a, t));
         }
@@ -128,7 +128,7 @@ namespace UnityEngine
     {
         public const float PI = System.MathF.PI;
         public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
+        internal const float Rad2Deg = 180f / PI;
         public static float Sign(float f) { return f >= 0 ? 1 : -1; }
         public static float Abs(float f) { return System.MathF.Abs(f); }
         public static float Min(float a, float b) { return a < b ? a : b; }
@@ -137,7 +137,7 @@ namespace UnityEngine
         public static float Sin(float f) { return System.MathF.Sin(f); }
         public static float Cos(float f) { return System.MathF.Cos(f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp(t, 0, 1); }
-        public static float Repeat(float t, float length) { return t - System.MathF.Floor(t / length) * length; }
+        internal static float Repeat(float t, float length) { return t - System.MathF.Floor(t / length) * length; }
         public static float LerpAngle(float a, float b, float t)
         {
             float d = Repeat(b - a, 360);
@@ -172,6 +172,5 @@ namespace UnityEngine
 
     public struct Ray
     {
-        public Vector3 origin, direction;
     }
 }
