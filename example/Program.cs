@@ -64,16 +64,19 @@ public static class Program
         if (words[0] == "screen" && hasNumber && GameObject.Find("screen_0") != null)
         {
             GuiMg.inst.OnScreenSelectorClick(n);
+            Engine.Step();
             return true;
         }
         if (words[0] == "next" && LevelMg.inst != null)
         {
             GuiMg.inst.OnNextStoryButtClick();
+            Engine.Step();
             return true;
         }
         if (words[0] == "menu" && LevelMg.inst != null)
         {
             GuiMg.inst.LoadMenuScene();
+            Engine.Step();
             return true;
         }
         return false;
