@@ -115,6 +115,7 @@ public class ActorTests
         Assert.False(sm.bgChan.isPlaying);
 
         sm.StartRollLoop(SoundId.loop_kurbel);
+        World.Player.roller_R = SoundId.hit_gummi;
         World.Press(KeyCode.RightArrow, 3);
         Engine.Run(1);
         Assert.Equal(World.Player.velTotal.magnitude / 12, sm.rollChan.volume, 3);

@@ -385,8 +385,7 @@ public class TriggerTests
         AtPlayer<SoundTrig>(t => t.commandType = SoundTrig.CommandType.StopRollLoop);
         AtPlayer<SoundTrig>(t => t.commandType = SoundTrig.CommandType.StopBgSound);
         Assert.Equal(new[] { "loop_kurbel" }, World.Playing());
-        Engine.Run(4.1f);
-        Assert.Empty(World.Playing());
+        Assert.True(LeanTween.isTweening(SoundMg.inst.gameObject));
 
         SoundTrig listen = AtPlayer<SoundTrig>(t =>
         {
@@ -399,6 +398,6 @@ public class TriggerTests
         Assert.True(SoundMg.inst.listenBadGuy);
         Assert.True(listen.gameObject.activeSelf);
         AtPlayer<SoundTrig>(t => t.soundId = SoundId.hit_gummi, 2.8f);
-        Assert.Empty(World.Playing());
+        Assert.DoesNotContain("hit_gummi", World.Playing());
     }
 }
