@@ -58,6 +58,11 @@ public static class Program
                 Console.WriteLine("no story selector " + n + " here");
                 return true;
             }
+            if (!sel.GetComponent<SVGImporter.SVGImage>().raycastTarget)
+            {
+                Console.WriteLine("story " + n + " is locked");
+                return true;
+            }
             GuiMg.inst.OnStorySelectorClick(sel);
             return true;
         }

@@ -22,23 +22,30 @@ public class ActorTests
         }
         Assert.InRange(maxGap, 12, 16);
         Assert.Equal("Dog_run", World.Anim(fleer.anim));
+        fleer.anim.RaiseEvent("fx_slurp");
+        Assert.Equal(new[] { "fx_slurp" }, World.Playing());
 
         fleer.SetMoveMode(FleerMoveMode.Move);
         float x = fleer.transform.position.x;
         Engine.Run(0.5f);
         Assert.Equal(x + 11, fleer.transform.position.x, 0);
+        fleer.SetMoveMode(FleerMoveMode.Idle);
+        x = fleer.transform.position.x;
+        Engine.Run(0.5f);
+        Assert.Equal(x, fleer.transform.position.x, 1);
 
         World.Ground<ConveyProps>(200, 2, 40, c => c.conveyDir = -1);
         fleer.transform.position = new Vector3(200, 5, 0);
         Engine.Run(1);
         Assert.Equal(-0.6f, fleer.transform.Find("SpineFleer").localScale.x);
-
-        fleer.anim.RaiseEvent("fx_slurp");
-        Assert.Equal(new[] { "fx_slurp" }, World.Playing());
-        Engine.Run(1.1f);
-        fleer.spineComponent.GetComponent<MeshRenderer>().enabled = false;
         fleer.anim.RaiseEvent("fx_slurp");
         Assert.Empty(World.Playing());
+
+        World.Ground<PosMarker>(300, 2, 40, null, Scenes.WaterLayer);
+        fleer.SetTheme(FleerTheme.xDogSwim);
+        fleer.transform.position = new Vector3(300, 6, 0);
+        Engine.Run(0.8f);
+        Assert.Equal(2, fleer.transform.position.y, 1);
     }
 
     [Fact]

@@ -108,8 +108,8 @@ public class MenuTests
         TextWriter stdout = System.Console.Out;
         StringWriter output = new StringWriter();
         Engine.Clear();
-        File.Delete("PlayerPrefs.txt");
-        System.Console.SetIn(new StringReader("story 1\nwait 1\nright\nright\nright\nwait 5\nbogus\n"));
+        File.WriteAllText("PlayerPrefs.txt", "S_initFlag=1\nS_7=1\n");
+        System.Console.SetIn(new StringReader("story 7\nstory 1\nwait 1\nright\nright\nright\nwait 5\nbogus\n"));
         System.Console.SetOut(output);
         try
         {
@@ -121,8 +121,10 @@ public class MenuTests
         }
         string[] lines = output.ToString().Split('\n').Where(l => l.StartsWith("t=") || l.StartsWith("commands")).ToArray();
         Assert.StartsWith("t=0.04 scene=Selector story=0 task=0", lines[0]);
-        Assert.Contains("scene=s_museum story=1 task=0 player=", lines[2]);
-        Assert.Contains("scene=s_museum story=1 task=1", lines[6]);
-        Assert.StartsWith("commands:", lines[7]);
+        Assert.Contains("story 7 is locked", output.ToString());
+        Assert.StartsWith("t=0.04 scene=Selector story=0 task=0", lines[1]);
+        Assert.Contains("scene=s_museum story=1 task=0 player=", lines[3]);
+        Assert.Contains("scene=s_museum story=1 task=1", lines[7]);
+        Assert.StartsWith("commands:", lines[8]);
     }
 }

@@ -321,7 +321,7 @@ public class TriggerTests
     public void J37_Obstacles_SpawnerReleasesAtSpawnTimesAndStartsOver_PauseFreezes_StopperResets_SpawnPointMoves()
     {
         World.Level(1);
-        MovingObstac first = World.Add<MovingObstac>("first", 60, 0), second = World.Add<MovingObstac>("second", 61, 0);
+        MovingObstac first = Scenes.Make("first", null, 60, 0).AddComponent<MovingObstac>(), second = World.Add<MovingObstac>("second", 61, 0);
         ObstacsSpawner spawner = World.Add<ObstacsSpawner>("spawner", 0, 0, s =>
         {
             s.movingObstacs = new[] { first, second };

@@ -108,7 +108,16 @@ namespace UnityEngine
 
     public class MeshRenderer : Behaviour
     {
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+        public bool isVisible
+        {
+            get
+            {
+                Camera cam = Camera.main;
+                if (!enabled || !gameObject.activeInHierarchy || cam == null) return false;
+                Vector3 d = transform.position - cam.transform.position;
+                return Mathf.Abs(d.x) <= cam.orthographicSize * cam.aspect && Mathf.Abs(d.y) <= cam.orthographicSize;
+            }
+        }
     }
 
     public class ParticleSystem : Component

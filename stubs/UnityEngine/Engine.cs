@@ -53,6 +53,7 @@ namespace UnityEngine
             Broadcast("FixedUpdate");
             Physics2D.Step();
             Broadcast("Update");
+            LeanTween.Tick();
             foreach (Pending p in invokes.Where(p => p.due <= Time.time).OrderBy(p => p.due).ToArray())
             {
                 invokes.Remove(p);
@@ -63,7 +64,6 @@ namespace UnityEngine
                 if (!coroutines.Contains(co)) continue;
                 if (!co.owner || !co.owner.gameObject.activeInHierarchy || !Advance(co)) coroutines.Remove(co);
             }
-            LeanTween.Tick();
             Broadcast("LateUpdate");
 
             objects.RemoveAll(g => !g);

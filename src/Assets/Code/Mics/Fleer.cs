@@ -56,6 +56,7 @@ public class Fleer : MonoBehaviour {
 			anim.SetAnimation(0, animIdleStr, true);
 			spineComponent.skeleton.SetAttachment("nofrex", null);
 			velX = 0;
+			velocity.x = 0;
 			isIdle = true;
 		}
 	}

@@ -94,7 +94,7 @@ public class SimplePfCtrl : MonoBehaviour
             rayPos += Vector2.right*moveAmount.x;
             rayLength = Mathf.Abs(moveAmount.y) + skinWidth;
 
-            hit = Physics2D.Raycast(rayPos, Vector2.down, rayLength, groundMask);
+            hit = Physics2D.Raycast(rayPos, Vector2.down, rayLength, curGroundMask);
 
                    
             Debug.DrawRay(rayPos, Vector2.down, Color.green);

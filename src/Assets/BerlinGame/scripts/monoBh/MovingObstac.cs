@@ -6,7 +6,7 @@ public class MovingObstac : MonoBehaviour {
 	ObstacsSpawner spawner;
 	bool doMove;
 
-	void Start () {
+	void Awake () {
 		homePos = transform.position;
 	}
 
