@@ -120,6 +120,14 @@ public class ActorTests
         Assert.InRange(sm.bgChan.volume, 0.01f, 0.5f);
         Engine.Run(2.1f);
         Assert.False(sm.bgChan.isPlaying);
+        sm.StartBgSound(SoundId.loop_kurbel, 0.8f);
+        sm.StopBgSound();
+        Engine.Run(1);
+        sm.StartBgSound(SoundId.loop_kurbel, 0.8f);
+        Engine.Run(4.1f);
+        Assert.True(sm.bgChan.isPlaying);
+        Assert.Equal(0.8f, sm.bgChan.volume, 3);
+        sm.BgSoundStopCompletely();
 
         sm.StartRollLoop(SoundId.loop_kurbel);
         World.Player.roller_R = SoundId.hit_gummi;

@@ -78,8 +78,9 @@ public class PropsTests
             b.torqueStrength = 1;
             b.delay = 0.2f;
         });
-        Rigidbody2D pulled = null;
-        World.Add<ExplodePhys>("explodePhys", 60, 0, e => pulled = Body("pulled", 61, 0, e.transform));
+        Rigidbody2D pushed = null;
+        World.Add<ExplodePhys>("explodePhys", 60, 0, e => pushed = Body("pushed", 61, 0, e.transform));
+        foreach (Rigidbody2D rb in new[] { right, inner, pushed }) rb.transform.localEulerAngles = new Vector3(0, 0, 90);
         Engine.Run(0.15f);
         Assert.True(left.velocity.x < -9 && right.velocity.x > 9);
         Assert.False(inner.simulated);
@@ -90,9 +91,9 @@ public class PropsTests
         rock.transform.position = new Vector3(20, 0, 0);
         Engine.Step();
         Assert.True(inner.simulated && inner.velocity.x < 0);
-        Assert.Equal(Vector2.zero, pulled.velocity);
+        Assert.Equal(Vector2.zero, pushed.velocity);
         Engine.Run(1);
-        Assert.True(pulled.velocity.x < 0);
+        Assert.True(pushed.velocity.x > 1);
     }
 
     [Fact]

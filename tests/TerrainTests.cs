@@ -111,10 +111,10 @@ public class TerrainTests
     public void J26_UpWippTerr_TiltsUnderWeightAndMovesUpWhenItTipsOver()
     {
         World.Level(1);
-        UpWippTerr wipp = World.Ground<UpWippTerr>(50, 2, 10, w => w.angleConstraint = 40);
+        UpWippTerr wipp = World.Ground<UpWippTerr>(50, 2, 10);
         World.Drop(53, 2.5f, 0.1f);
         Engine.Run(1.2f);
-        Assert.Equal(330f, wipp.transform.eulerAngles.z, 1);
+        Assert.Equal(315f, wipp.transform.eulerAngles.z, 1);
         Assert.True(LeanTween.isTweening(wipp.gameObject));
         Engine.Run(2);
         Assert.Equal(5f, wipp.transform.position.y, 2);

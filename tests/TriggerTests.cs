@@ -256,6 +256,12 @@ public class TriggerTests
         Assert.True(P.isFrozen);
         Engine.Run(0.2f);
         Assert.False(P.isFrozen);
+        AtPlayer<CamTrig>(observe);
+        Engine.Run(0.3f);
+        LevelMg.inst.cam.StopObserveInstantly();
+        Engine.Step();
+        Assert.False(P.isFrozen);
+        Assert.True(cam.transform.position.x < 15);
 
         AtPlayer<CamTrig>(t =>
         {

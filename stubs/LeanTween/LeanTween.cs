@@ -79,6 +79,8 @@ public static class LeanTween
 
     public static bool isTweening(GameObject go) { return tweens.Exists(t => t.target == go); }
 
+    public static void cancel(GameObject go) { tweens.RemoveAll(t => t.target == go); }
+
     public static void cancelAll() { tweens.Clear(); }
 
     internal static void Tick()

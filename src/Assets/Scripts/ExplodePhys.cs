@@ -15,9 +15,9 @@ public class ExplodePhys : MonoBehaviour
         {
             Transform trans = c.gameObject.transform;
             
-            Vector2 dir = (Vector2)transform.position - (Vector2)trans.position;
+            Vector2 dir = (Vector2)trans.position - (Vector2)transform.position;
             Debug.DrawLine(transform.position, trans.position, Color.red, 1f);
-            c.AddRelativeForce(dir * 40, ForceMode2D.Impulse);
+            c.AddForce(dir * 40, ForceMode2D.Impulse);
         }
     }
 

@@ -157,6 +157,10 @@ public class CameraMg : MonoBehaviour {
 
 	public void StopObserveInstantly() {
 		StopAllCoroutines();
+		if (isObserving) {
+			isObserving = false;
+			LevelMg.inst.player.Unfreeze();
+		}
 	}
 
 	protected IEnumerator Observe(GameObject observedObj, Vector2 offset, float targCamSize, float observeDur, float inTweenDur, float outTweenDur) { 

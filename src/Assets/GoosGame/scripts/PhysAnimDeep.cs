@@ -1,5 +1,7 @@
 using UnityEngine;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 
 public class PhysAnimDeep : MonoBehaviour
 {
@@ -112,7 +114,9 @@ public class PhysAnimDeep : MonoBehaviour
 
         isRecording = false;
         AnimationClip animationClip = CreateClip();
+#if UNITY_EDITOR
         AssetDatabase.CreateAsset(animationClip, folderPath + animName + ".anim");
+#endif
     }
 
     AnimationClip CreateClip()

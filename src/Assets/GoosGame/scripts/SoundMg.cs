@@ -264,6 +264,8 @@ public class SoundMg : MonoBehaviour
         AudioClip clip = null;
         if (soundDict.TryGetValue(soundId, out clip))
         {
+            CancelInvoke();
+            LeanTween.cancel(gameObject);
             bgChan.clip = clip;
             bgChan.volume = volumeFact;
             bgChan.loop = true;

@@ -64,10 +64,10 @@ public class UpWippTerr : Terr
         }
         
         //apply ang limit
-        if (Mathf.Abs(curAng) > 30f)
+        if (Mathf.Abs(curAng) > angleConstraint)
         {
             float newSign = Mathf.Sign(curAng);
-            curAng = 30f * newSign;
+            curAng = angleConstraint * newSign;
             accelWeight = 0f;
         }
         

@@ -48,7 +48,7 @@ public class ContactExploder : MonoBehaviour {
 				}
 
 				dirVec = dirVec.normalized;
-				rb.AddRelativeForce (dirVec * strengthFact, ForceMode2D.Impulse);
+				rb.AddForce (dirVec * strengthFact, ForceMode2D.Impulse);
 				float torqueDir = Random.Range(-20f, 20f);
 				rb.AddTorque(torqueDir * torqueStrength*10, ForceMode2D.Impulse);
 			}

@@ -27,7 +27,7 @@ public class Exploder : MonoBehaviour {
 			rb.simulated = true;
 			Vector3 explosionDir = rb.gameObject.transform.position - sourcePoint.position;
 			explosionDir = explosionDir.normalized;
-			rb.AddRelativeForce (explosionDir * strengthFact, ForceMode2D.Impulse);
+			rb.AddForce (explosionDir * strengthFact, ForceMode2D.Impulse);
 			float torqueDir = Random.Range(-0.2f, 0.2f);
 			rb.AddTorque(torqueDir * torqueStrength*500, ForceMode2D.Impulse);
 		}

@@ -1,5 +1,7 @@
 using UnityEngine;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 
 public class PhysAnim : MonoBehaviour {
 	public struct AnimObj {
@@ -98,7 +100,9 @@ public class PhysAnim : MonoBehaviour {
 		SetPhysics (false);
 		isRecording = false;
 		AnimationClip clip = CreateClip();
+#if UNITY_EDITOR
 		AssetDatabase.CreateAsset(clip, folderPath + animName + ".anim");
+#endif
 	}
 	AnimationClip CreateClip() {
 		AnimationClip clip = new AnimationClip();
