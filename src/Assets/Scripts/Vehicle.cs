@@ -129,6 +129,8 @@ public class Vehicle : MonoBehaviour
     GameObject followAnimTarg;
     private float tweenDur = 0.35f;
     private Transform startTrans;
+    private Vector3 startPos;
+    private Quaternion startRot;
 
     //spine anim
     public SkeletonAnimation spineComponent;
@@ -912,6 +914,8 @@ public class Vehicle : MonoBehaviour
         followStartTime = Time.time;
 
         startTrans = transform;
+        startPos = transform.position;
+        startRot = spineComponent.gameObject.transform.rotation;
         this.tweenDur = tweenDur;
     }
 
@@ -921,9 +925,9 @@ public class Vehicle : MonoBehaviour
         if (dur < tweenDur)
         {
             float frac = dur / tweenDur;
-            transform.position = Vector3.Lerp(startTrans.position, followAnimTarg.transform.position, frac);
+            transform.position = Vector3.Lerp(startPos, followAnimTarg.transform.position, frac);
 
-            spineComponent.gameObject.transform.rotation = Quaternion.Slerp(startTrans.rotation, followAnimTarg.transform.rotation, frac);
+            spineComponent.gameObject.transform.rotation = Quaternion.Slerp(startRot, followAnimTarg.transform.rotation, frac);
         }
         else
         {

@@ -77,6 +77,7 @@ public class PhysAnimDeep : MonoBehaviour
         {
             numFramesRecorded = frameId;
             EndRecording();
+            return;
         }
 
 	    if (Time.time > nextTime)

@@ -79,6 +79,10 @@ public class AnimTrig : Trig
         }
         gameObject.SetActive(false);
         
+        if (useSetSpeedOnly || useAsAnimStopper)
+        {
+            return;
+        }
         animator.Play(clip.name, layerNum);
         animator.speed = speed;
     }

@@ -19,6 +19,7 @@ public class TransfoTrig : Trig {
 	public string animStr = "default";
 
 	public bool keepVelocity = true;
+	private bool isConsumed;
 
 	void Start () {
 		if (GetComponent<SVGRenderer>() != null ){
@@ -35,6 +36,10 @@ public class TransfoTrig : Trig {
 
 
 	void TriggerAction (){
+		if ( isConsumed == true ){
+			return;
+		}
+		isConsumed = true;
 		if ( useAsBoost == true ){
 			LevelMg.inst.player.Boost(boostX, boostY, animStr );
 
@@ -53,6 +58,10 @@ public class TransfoTrig : Trig {
 			}
 		}
 		gameObject.SetActive(false); 
+	}
+
+	public override void Reset(){
+		isConsumed = false;
 	}
 
 

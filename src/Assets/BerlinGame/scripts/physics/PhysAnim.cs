@@ -73,6 +73,7 @@ public class PhysAnim : MonoBehaviour {
 		if (Input.GetKeyDown ("return")) {
 			numFramesRecorded = frameId;
 			EndRecording();
+			return;
 		}
 
 		if (Time.time > nextTime) {
