@@ -123,9 +123,9 @@ public class Task : MonoBehaviour
             trigItem.gameObject.SetActive(true);
             trigItem.Reset();
         }
-        foreach (Terr trigItem in terrItems)
+        foreach (Terr terrItem in terrItems)
         {            
-            trigItem.Reset();
+            terrItem.Reset();
         }
         foreach (ParallaxEl parallax in parallaxCons)
         {

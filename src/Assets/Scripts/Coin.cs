@@ -30,8 +30,8 @@ public class Coin : MonoBehaviour
 
         if(isConsumed)
         {
-            Vector2 nePos = Vector2.MoveTowards(coinPos, pingupos, dist * 0.12f);
-            transform.position = nePos;
+            Vector2 newPos = Vector2.MoveTowards(coinPos, pingupos, dist * 0.12f);
+            transform.position = newPos;
 
             if(dist < 0.5f)
             {

@@ -10,14 +10,14 @@ public class ExplodePhys : MonoBehaviour
 
     void Explode()
     {
-        Rigidbody2D[] ccc = GetComponentsInChildren<Rigidbody2D>();
-        foreach(Rigidbody2D c in ccc)
+        Rigidbody2D[] rbs = GetComponentsInChildren<Rigidbody2D>();
+        foreach(Rigidbody2D rb in rbs)
         {
-            Transform trans = c.gameObject.transform;
+            Transform trans = rb.gameObject.transform;
             
             Vector2 dir = (Vector2)trans.position - (Vector2)transform.position;
             Debug.DrawLine(transform.position, trans.position, Color.red, 1f);
-            c.AddForce(dir * 40, ForceMode2D.Impulse);
+            rb.AddForce(dir * 40, ForceMode2D.Impulse);
         }
     }
 

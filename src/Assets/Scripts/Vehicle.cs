@@ -319,16 +319,16 @@ public class Vehicle : MonoBehaviour
     {
         float sign = Mathf.Sign(controller.collInfo.groundNormal.x);
 
-        float targAngle, curAngle, speedHack, angle;
+        float newAngle, curAngle, speedHack, targAngle;
         if (controller.collInfo.isGrounded)
         {
-            angle = controller.collInfo.groundAng * -sign;
+            targAngle = controller.collInfo.groundAng * -sign;
             speedHack = Mathf.Abs(velTotal.magnitude) / motor.overAllSpeedMax;
             speedHack = Mathf.Clamp(speedHack, 0.3f, 0.7f);
         }
         else
         {
-            angle = 0;
+            targAngle = 0;
             speedHack = 0.05f;
         }
 
@@ -337,8 +337,8 @@ public class Vehicle : MonoBehaviour
 
         curAngle = spineObj.transform.localEulerAngles.z;
 
-        targAngle = Mathf.LerpAngle(curAngle, angle, speedHack);
-        spineObj.transform.localEulerAngles = Vector3.forward * targAngle;    
+        newAngle = Mathf.LerpAngle(curAngle, targAngle, speedHack);
+        spineObj.transform.localEulerAngles = Vector3.forward * newAngle;    
     }
 
     public void OnUserInput_Up()

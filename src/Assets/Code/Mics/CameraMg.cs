@@ -19,7 +19,7 @@ public class CameraMg : MonoBehaviour {
 	private Camera cam;
 	private Vector3 targPos;
 	private bool isObserving;
-	private float camSizeAferObserve = 7;
+	private float camSizeAfterObserve = 7;
 
 	private float shakeDuration;
 	private bool doFreeMoveReset;
@@ -63,17 +63,17 @@ public class CameraMg : MonoBehaviour {
 	}
 
 	public void StartObserve(CamTrig camTrig) {
-		camSizeAferObserve = camTrig.useSetCamSize == true ? camTrig.camSize : cam.orthographicSize;
+		camSizeAfterObserve = camTrig.useSetCamSize == true ? camTrig.camSize : cam.orthographicSize;
 
 		float inTime = camTrig.inTweenDur;
-		float outTime = camTrig.observeDur;
-		float observeTime = camTrig.outTweenDur;
+		float observeTime = camTrig.observeDur;
+		float outTime = camTrig.outTweenDur;
 		if (GameMg.inst.debug_IngnoreObserve) {
 			inTime = 0.1f;
-			outTime = 0.5f;
-			observeTime = 0.1f;
+			observeTime = 0.5f;
+			outTime = 0.1f;
 		}
-		StartCoroutine(Observe(camTrig.objToObserve, camTrig.offset, camTrig.observeCamSize, outTime, inTime, observeTime));
+		StartCoroutine(Observe(camTrig.objToObserve, camTrig.offset, camTrig.observeCamSize, observeTime, inTime, outTime));
 	}
 
 	public void SetFreeze(bool val ) {
@@ -204,7 +204,7 @@ public class CameraMg : MonoBehaviour {
 			fact = SineInOut (fact);
 
 			camTrans.position = Vector3.Lerp(targPos, startPos, fact);
-			cam.orthographicSize = Mathf.Lerp(targCamSize, camSizeAferObserve, fact);
+			cam.orthographicSize = Mathf.Lerp(targCamSize, camSizeAfterObserve, fact);
 
 			yield return null;
 		}

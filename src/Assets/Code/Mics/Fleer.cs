@@ -85,8 +85,8 @@ public class Fleer : MonoBehaviour {
 		velocity.y = boostY;
 		velocity.x = boostX;
 
-		string animStr2 = "x" + theme.ToString() + "_jump";
-		anim.SetAnimation(1, animStr2, false);
+		string animJumpStr = "x" + theme.ToString() + "_jump";
+		anim.SetAnimation(1, animJumpStr, false);
 		anim.AddEmptyAnimation(1, 0.3f, 0);
 
 		spineComponent.skeleton.SetAttachment("nofrex", null);
@@ -144,8 +144,8 @@ public class Fleer : MonoBehaviour {
 
 		CalcVel();
 
-		float grav = 80;
-		moveAmount = controller.GetLegalMove(velocity, transform.position.y, grav);
+		float maxSlopeAngle = 80;
+		moveAmount = controller.GetLegalMove(velocity, transform.position.y, maxSlopeAngle);
 
 		transform.Translate(moveAmount);
 
@@ -244,8 +244,8 @@ public class Fleer : MonoBehaviour {
 
 				if (diff > 0.7f) {
 					isRunning = true;
-					string animIdleStr = theme.ToString () + "_run";
-					anim.SetAnimation (0, animIdleStr, true);
+					string animRunStr = theme.ToString () + "_run";
+					anim.SetAnimation (0, animRunStr, true);
 					spineComponent.skeleton.SetAttachment ("nofrex", null);
 					runningStartTime = 0;
 				}

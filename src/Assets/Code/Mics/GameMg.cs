@@ -101,8 +101,8 @@ public class GameMg : MonoBehaviour {
 			// at this point the story has already advanced (storyId++), but everything else in the scene stays the same
 			// so we reset the levels to the beginnning
 			taskId = 0;
-			bool isObservingAfterRestart = true;
-			LevelMg.inst.RestartTask(isObservingAfterRestart);
+			bool doCareForPlayerNFleer = true;
+			LevelMg.inst.RestartTask(doCareForPlayerNFleer);
 		}
 		else { // means we are loading a new scene, and will activate it after it has fully loaded
 			GuiMg.inst.ShowLoadFeedback ();

@@ -29,15 +29,15 @@ public class GuiMg : MonoBehaviour {
 
 	public void InitStorySelectors() {
 
-		StorySelector[] sl = GameObject.FindObjectsOfType<StorySelector>();
+		StorySelector[] selectors = GameObject.FindObjectsOfType<StorySelector>();
 
-		if (sl.Length == 0) {
+		if (selectors.Length == 0) {
 			return;
 		}
 
 		GetComponent<AudioSource>().Play();
 
-		foreach(StorySelector sel in sl) {
+		foreach(StorySelector sel in selectors) {
 
 			bool isStoryLocked = GameMg.inst.PP_isStoryLocked(sel.id);
 

@@ -61,8 +61,8 @@ public class PlatformCtrl : MonoBehaviour
      
         Debug.DrawRay(rayStart, Vector2.right*dir, Color.red);
 
-        float cosAngle = Vector2.Angle(hit.normal, Vector2.up);
-        if (hit && hit.distance != 0 && cosAngle > 70f)
+        float sideAngle = Vector2.Angle(hit.normal, Vector2.up);
+        if (hit && hit.distance != 0 && sideAngle > 70f)
         {
             float normalDir = Mathf.Sign(hit.transform.localScale.x);
 
@@ -72,7 +72,7 @@ public class PlatformCtrl : MonoBehaviour
                 collInfo.isSideColliding = true;
                 collInfo.sideBlockDir = normalDir;
                 moveAmount.x = (hit.distance - skinWidth)*dir;
-                collInfo.sideAng = cosAngle;
+                collInfo.sideAng = sideAngle;
 
             }
        }

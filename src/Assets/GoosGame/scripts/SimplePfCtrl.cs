@@ -23,7 +23,7 @@ public class SimplePfCtrl : MonoBehaviour
     }
 
     Ray  groundRay;
-    Fleer vehicle;
+    Fleer fleer;
     Vector2 moveAmount;
     float  curY;
 
@@ -34,7 +34,7 @@ public class SimplePfCtrl : MonoBehaviour
     // Use this for initialization
     public void Start()
     {
-        vehicle = LevelMg.inst.fleer;
+        fleer = LevelMg.inst.fleer;
         curGroundMask = groundMask;
     }
 
@@ -141,18 +141,18 @@ public class SimplePfCtrl : MonoBehaviour
 
     void FireGroundEnterEv()
     {
-        vehicle.OnEnterGround();
+        fleer.OnEnterGround();
 
         if (collInfo.groundObj.GetComponent<ConveyProps>())
         {
             ConveyProps convey = collInfo.groundObj.GetComponent<ConveyProps>();
-            vehicle.SetFleeDir(convey.conveyDir);            
+            fleer.SetFleeDir(convey.conveyDir);            
         }
         
     }
     public void FireGroundExitEv()
     {
         
-        vehicle.OnExitGround();  
+        fleer.OnExitGround();  
     }
 }

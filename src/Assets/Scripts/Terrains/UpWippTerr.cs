@@ -74,10 +74,10 @@ public class UpWippTerr : Terr
         transform.eulerAngles = Vector3.forward * curAng;
         
         //check move up
-        float absSing = Mathf.Sign(curAng);
-        if (Mathf.Abs(curAng) > angleConstraint-15f && absSing != curSign)
+        float curAngSign = Mathf.Sign(curAng);
+        if (Mathf.Abs(curAng) > angleConstraint-15f && curAngSign != curSign)
         {
-            curSign = absSing;
+            curSign = curAngSign;
             Vector2 targPos = transform.position + Vector3.up * 3f;
             LeanTween.move(base.gameObject, targPos, 2f).setEase(LeanTweenType.easeInOutQuad);
         }

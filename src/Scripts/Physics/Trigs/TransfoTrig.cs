@@ -49,9 +49,9 @@ public class TransfoTrig : Trig {
 
 		}
 		if ( useAsTeleport == true ){
-			Vector3 telski = teleportTarg.transform.position;
+			Vector3 teleportPos = teleportTarg.transform.position;
 
-			LevelMg.inst.player.transform.position = new Vector3 (telski.x, telski.y, 0);
+			LevelMg.inst.player.transform.position = new Vector3 (teleportPos.x, teleportPos.y, 0);
 
 			if ( keepVelocity == false ){
 				LevelMg.inst.player.StopComplete(); 

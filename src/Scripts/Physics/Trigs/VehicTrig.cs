@@ -51,8 +51,8 @@ public class VehicTrig : Trig {
 			if (feedbackSpineObj!= null){
 				SkeletonAnimation feedbackSkeleAnim = feedbackSpineObj.GetComponent<SkeletonAnimation>();
 				Spine.AnimationState animState_feedback = feedbackSkeleAnim.AnimationState;
-				string animString = LevelMg.inst.player.vehicType + "_noPingu";
-				animState_feedback.SetAnimation(0, animString, true);
+				string feedbackAnimStr = LevelMg.inst.player.vehicType + "_noPingu";
+				animState_feedback.SetAnimation(0, feedbackAnimStr, true);
 			}
 			LevelMg.inst.player.SetVehicType( vehicType );
 		}
@@ -78,8 +78,8 @@ public class VehicTrig : Trig {
 		if (feedbackSpineObj!= null){
 			SkeletonAnimation feedbackSkeleAnim = feedbackSpineObj.GetComponent<SkeletonAnimation>();
 			Spine.AnimationState animState_feedback = feedbackSkeleAnim.AnimationState;
-			string animString = vehicType + "_noPingu";
-			animState_feedback.SetAnimation(0, animString, true);
+			string feedbackAnimStr = vehicType + "_noPingu";
+			animState_feedback.SetAnimation(0, feedbackAnimStr, true);
 		}
 		isConsumed=false;
 	}
