@@ -26,7 +26,7 @@ public class SinkingTerr : Terr
     
     public override void Reset ()
     {
-        base.Invoke("ResetAction", 0.3f);
+        Invoke("ResetAction", 0.3f);
     }
 
     private void ResetAction ()

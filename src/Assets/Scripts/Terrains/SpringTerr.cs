@@ -39,7 +39,7 @@ public class SpringTerr : Terr
         {
             LevelMg.inst.player.AddExternVelocity(new Vector2(0f, velY));
         }
-        base.Invoke("Deactivate", 5f);
+        Invoke("Deactivate", 5f);
     }
     
     private void Deactivate ()

@@ -20,9 +20,9 @@ public class TrampoTerr : Terr
             return;
         }
         LevelMg.inst.player.StopComplete();
-        base.Invoke("DoBoost", delay);
+        Invoke("DoBoost", delay);
         blockGround = true;
-        base.Invoke("DeblockGround", 0.5f);
+        Invoke("DeblockGround", 0.5f);
     }
 	
 	public void DeblockGround ()

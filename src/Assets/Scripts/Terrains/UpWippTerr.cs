@@ -79,7 +79,7 @@ public class UpWippTerr : Terr
         {
             curSign = curAngSign;
             Vector2 targPos = transform.position + Vector3.up * 3f;
-            LeanTween.move(base.gameObject, targPos, 2f).setEase(LeanTweenType.easeInOutQuad);
+            LeanTween.move(gameObject, targPos, 2f).setEase(LeanTweenType.easeInOutQuad);
         }
     }
 }

@@ -23,7 +23,7 @@ public class WallTerr : Terr
     
     public override void OnGroundEnter (PlatformCtrl controller)
     {
-        if (LeanTween.isTweening(base.gameObject))
+        if (LeanTween.isTweening(gameObject))
         {
             return;
         }
@@ -31,7 +31,7 @@ public class WallTerr : Terr
         if (hitCount == 0)
         {
             targY = homeY + upliftHeight;
-            LeanTween.moveY(base.gameObject, targY, 2.5f);
+            LeanTween.moveY(gameObject, targY, 2.5f);
             
             SoundMg.inst.PlayFxSound(SoundId.loop_kurbel, 0.8f, 0f);
             hitCount = 1;
@@ -41,7 +41,7 @@ public class WallTerr : Terr
         else if (hitCount > 0 && hitCount <= numDownSteps)
         {
             targY = homeY + upliftHeight - hitCount * (upliftHeight / numDownSteps);
-            LeanTween.moveY(base.gameObject, targY, 1f);
+            LeanTween.moveY(gameObject, targY, 1f);
             
             SoundMg.inst.PlayFxSound(SoundId.hit_gummi, 0.7f, 0f);
             hitCount ++;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SVGImporter;
 
 public class AnimTrig : Trig
 {
@@ -30,9 +31,9 @@ public class AnimTrig : Trig
     
     private void Start ()
     {
-        if (GetComponent<SVGImporter.SVGRenderer>() != null)
+        if (GetComponent<SVGRenderer>() != null)
         {
-            GetComponent<SVGImporter.SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
+            GetComponent<SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
         }
     }
     
@@ -40,11 +41,11 @@ public class AnimTrig : Trig
     {
         if (triggeringColl.name == "GroundCollider" && useFleerAsTriggerer == false)
         {
-            base.Invoke("TriggerAction", delay);
+            Invoke("TriggerAction", delay);
         }
         else if (triggeringColl.name == "FleerColl" && useFleerAsTriggerer == true)
         {
-            base.Invoke("TriggerAction", delay);
+            Invoke("TriggerAction", delay);
         }
     }
     

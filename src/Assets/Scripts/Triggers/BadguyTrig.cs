@@ -1,4 +1,5 @@
 using UnityEngine;
+using SVGImporter;
 
 public class BadguyTrig : Trig
 {
@@ -15,9 +16,9 @@ public class BadguyTrig : Trig
     
     private void Start ()
     {
-        if (GetComponent<SVGImporter.SVGRenderer>() != null)
+        if (GetComponent<SVGRenderer>() != null)
         {
-            GetComponent<SVGImporter.SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
+            GetComponent<SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
         }
     }
     
@@ -25,7 +26,7 @@ public class BadguyTrig : Trig
     {
         if (triggeringColl.name == "GroundCollider")
         {
-            base.Invoke("TriggerAction", delay);
+            Invoke("TriggerAction", delay);
             gameObject.SetActive(false);
         }
     }

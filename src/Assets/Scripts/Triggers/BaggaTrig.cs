@@ -1,4 +1,5 @@
 using UnityEngine;
+using SVGImporter;
 
 public class BaggaTrig : Trig
 {
@@ -16,9 +17,9 @@ public class BaggaTrig : Trig
     
     private void Start ()
     {
-        if (GetComponent<SVGImporter.SVGRenderer>() != null)
+        if (GetComponent<SVGRenderer>() != null)
         {
-            GetComponent<SVGImporter.SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
+            GetComponent<SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
         }
     }
     
@@ -26,7 +27,7 @@ public class BaggaTrig : Trig
     {
         if (triggeringColl.name == "TopCollider")
         {
-            base.Invoke("TriggerAction", delay);
+            Invoke("TriggerAction", delay);
         }
     }
     

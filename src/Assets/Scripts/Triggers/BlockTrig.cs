@@ -1,4 +1,5 @@
 using UnityEngine;
+using SVGImporter;
 
 public class BlockTrig : Trig
 {
@@ -8,9 +9,9 @@ public class BlockTrig : Trig
     
     private void Start ()
     {
-        if (GetComponent<SVGImporter.SVGRenderer>() != null)
+        if (GetComponent<SVGRenderer>() != null)
         {
-            GetComponent<SVGImporter.SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
+            GetComponent<SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
         }
     }
     

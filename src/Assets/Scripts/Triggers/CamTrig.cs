@@ -1,4 +1,5 @@
 using UnityEngine;
+using SVGImporter;
 
 public class CamTrig : Trig
 {
@@ -29,9 +30,9 @@ public class CamTrig : Trig
     private void Start ()
     {
         cam = Camera.main.GetComponent<CameraMg>();
-        if (GetComponent<SVGImporter.SVGRenderer>() != null)
+        if (GetComponent<SVGRenderer>() != null)
         {
-            GetComponent<SVGImporter.SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
+            GetComponent<SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
         }
     }
     

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SVGImporter;
 
 public class FleerTrig : Trig
 {
@@ -37,9 +38,9 @@ public class FleerTrig : Trig
     
     private void Start ()
     {
-        if (GetComponent<SVGImporter.SVGRenderer>() != null)
+        if (GetComponent<SVGRenderer>() != null)
         {
-            GetComponent<SVGImporter.SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
+            GetComponent<SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
         }
     }
     
@@ -47,11 +48,11 @@ public class FleerTrig : Trig
     {
         if (triggeringColl.name == "GroundCollider" && usePlayerAsTriggerer)
         {
-            base.Invoke("TriggerAction", delay);
+            Invoke("TriggerAction", delay);
         }
         else if (triggeringColl.name == "FleerColl" && usePlayerAsTriggerer == false)
         {
-            base.Invoke("TriggerAction", delay);
+            Invoke("TriggerAction", delay);
         }
     }
     
@@ -73,7 +74,7 @@ public class FleerTrig : Trig
             LevelMg.inst.fleer.SetFleeDir(fleerDir);
             if (pauseDur < 1000f && moveMode == FleerMoveMode.Pause)
             {
-                base.Invoke("EndPauseMode", pauseDur);
+                Invoke("EndPauseMode", pauseDur);
             }
             if (moveMode != FleerMoveMode.FollowAnim)
             {

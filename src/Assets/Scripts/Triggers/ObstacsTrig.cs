@@ -1,4 +1,5 @@
 using UnityEngine;
+using SVGImporter;
 
 public class ObstacsTrig : Trig
 {
@@ -13,9 +14,9 @@ public class ObstacsTrig : Trig
     
     private void Start ()
     {
-        if (GetComponent<SVGImporter.SVGRenderer>() != null)
+        if (GetComponent<SVGRenderer>() != null)
         {
-            GetComponent<SVGImporter.SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
+            GetComponent<SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
         }
     }
     
@@ -23,7 +24,7 @@ public class ObstacsTrig : Trig
     {
         if (triggeringColl.name == "GroundCollider")
         {
-            base.Invoke("TriggerAction", delay);
+            Invoke("TriggerAction", delay);
         }
     }
     

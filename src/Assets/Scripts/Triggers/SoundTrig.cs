@@ -1,4 +1,5 @@
 using UnityEngine;
+using SVGImporter;
 
 public class SoundTrig : Trig
 {
@@ -31,9 +32,9 @@ public class SoundTrig : Trig
     
     private void Start ()
     {
-        if (GetComponent<SVGImporter.SVGRenderer>() != null)
+        if (GetComponent<SVGRenderer>() != null)
         {
-            GetComponent<SVGImporter.SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
+            GetComponent<SVGRenderer>().enabled = GameMg.inst.debug_ShowTrigs;
         }
         isConsumed = false;
     }
@@ -44,14 +45,14 @@ public class SoundTrig : Trig
         {
             if (triggeringColl.name == "TopCollider")
             {
-                base.Invoke("TriggerAction", delay);
+                Invoke("TriggerAction", delay);
             }
         }
         if (checkGround == true)
         {
             if (triggeringColl.name == "GroundCollider")
             {
-                base.Invoke("TriggerAction", delay);
+                Invoke("TriggerAction", delay);
             }
         }
     }
