@@ -166,7 +166,7 @@ public class Task : MonoBehaviour
                 Animator animator = animTrig.animator;
                 if (animator != null)
                 {
-                    animTrig.animator.Play("nothing");
+                    animator.Play("nothing");
                 }
             }
         }

@@ -269,7 +269,7 @@ public class Vehicle : MonoBehaviour
 
         if (controller.collInfo.isOnMovingPlatform)
         {
-            velPlatform = (Vector2)controller.collInfo.groundObj.GetComponent<MovingPlatform>().platformVel;
+            velPlatform = controller.collInfo.groundObj.GetComponent<MovingPlatform>().platformVel;
         }
         else{
             velPlatform *= friction;

@@ -121,7 +121,7 @@ public class GameMg : MonoBehaviour {
 	}
 
 	public int GetLocalStoryId() {
-		float sceneId = StoryId2SceneId(storyId);
+		int sceneId = StoryId2SceneId(storyId);
 		int offset = 0;
 		for (int i = 0; i < sceneId; i++) {
 			offset += numStoriesInScenes[i];

@@ -118,9 +118,8 @@ public class GuiMg : MonoBehaviour {
 		blackCover.interactable = blindCover.interactable = false;
 		blackCover.blocksRaycasts = blindCover.blocksRaycasts = false;
 
-		CanvasGroup cg = GameObject.Find (panelName).GetComponent<CanvasGroup> ();
-		cg.interactable = true;
-		cg.blocksRaycasts = true;
+		curPanel.interactable = true;
+		curPanel.blocksRaycasts = true;
 	}
 
 	public void ShowCoverImmediate() {

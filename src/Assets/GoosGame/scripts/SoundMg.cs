@@ -14,7 +14,7 @@ public class SoundMg : MonoBehaviour
     public AudioSource rollChan;
     public AudioSource bgChan;
     public AudioSource[] fxChans;
-    float numFxChans;
+    int numFxChans;
  
 
 	bool      doRollLoop = false;

@@ -13,8 +13,7 @@ public class Exploder : MonoBehaviour {
 	
 	void Start () {
 		rbs = new List<Rigidbody2D>();
-		Rigidbody2D[] explodeRbs = (exploItems.Length > 0) ? exploItems : GetComponentsInChildren<Rigidbody2D>();
-		exploItems = explodeRbs;
+		exploItems = (exploItems.Length > 0) ? exploItems : GetComponentsInChildren<Rigidbody2D>();
 		foreach (Rigidbody2D rb in exploItems) {
 			rb.simulated = false;
 		}
